@@ -110,6 +110,25 @@ public partial class CatalogTutorial : MonoBehaviour
        
     }
 
+    /// <summary>
+    /// Shows the current step's object and text, fading the hint window in.
+    /// </summary>
+    public Tweener ShowHintWindow()
+    {
+        for (int i = 0; i < steps.Length; i++)
+        {
+            steps[i].SetActive(i == current_step);
+        }
+        hint_text.text = LocalizationManager.Instance.GetString("catalog_tutorial_" + current_step);
+
+        return hint_window.DOFade(1, 0.5f);
+    }
+
+    public Tweener HideHintWindow()
+    {
+        return hint_window.DOFade(0, 0.5f);
+    }
+
     public void SetupFingerHint()
     {
        // Non-UI objects use world position scaled by 100 to approximate canvas units; UI objects

@@ -292,7 +292,7 @@ public class Customer : InputBase
                 MovementController.CustomerMovementPath(transform, path).OnComplete(() =>
                 {
                     table = _table;
-                    table.SetClients(is_pair, this);
+                    table.AddCustomer(this);
                     StateChoosing();
                 });
                 break;

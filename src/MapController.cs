@@ -205,6 +205,21 @@ public partial class MapController : BaseController {
     });
   }
 
+  /// <summary>
+  /// The reverse of ShowCharacter: the text fades out, the character slides down, then the callback runs.
+  /// </summary>
+  private void HideCharacter(TweenCallback callback) {
+    float time = 0.75f;
+    animating = true;
+    character_enabled = false;
+    text_group.DOFade(0.0f, 0.5f).OnComplete(() => {
+      character_big.DOMove(character_big_pos + Vector3.up * character_big_dy, time, false).SetEase(Ease.OutQuad).OnComplete(() => {
+        animating = false;
+        callback();
+      });
+    });
+  }
+
   private Vector3 GetCharacterPosition(int location_number = -1) {
     if (location_number == -1) {
       location_number = current_location_number;

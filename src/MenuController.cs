@@ -128,6 +128,37 @@ public class MenuController : BaseController
     }
 
     /// <summary>
+    /// Opens or closes the language selector: it slides down from language_dy above its place while the fade
+    /// darkens the menu, and back.
+    /// </summary>
+    public void EnableLanguages(bool enable)
+    {
+        float time = 0.3f;
+        animating = true;
+        languages_enabled = enable;
+
+        if (enable)
+        {
+            Vector3 position = language_selector.localPosition;
+            position.y = language_dy;
+            language_selector.localPosition = position;
+            Color color = fade.color;
+            color.a = 0.0f;
+            fade.color = color;
+        }
+        fade.gameObject.SetActive(true);
+        language_selector.gameObject.SetActive(true);
+
+        fade.DOFade(enable ? 0.5f : 0.0f, time);
+        language_selector.DOLocalMoveY(enable ? 0.0f : language_dy, time).OnComplete(() =>
+        {
+            fade.gameObject.SetActive(enable);
+            language_selector.gameObject.SetActive(enable);
+            animating = false;
+        });
+    }
+
+    /// <summary>
     /// The first language button whose name matches the current language gives its sprites. If none
     /// matches, the previous sprites stay, and Init still runs.
     /// </summary>

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
+using Spine.Unity;
+using SyteRoLibrary;
 
 public partial class PlaygroundController : BaseController
 {
@@ -51,6 +53,7 @@ public partial class PlaygroundController : BaseController
 	private bool is_hint_enable;
 	private bool is_hint_active;
 	private int hint_number;
+	private const int hints_count = 6;
 
 	private int failed_times_for_round;
 	private bool is_closed;
@@ -320,7 +323,7 @@ public partial class PlaygroundController : BaseController
 
 		if (pause)
 		{
-			if (Upgrades.Instance.EntertainmentLevel == 2)
+			if (Upgrades.Instance.EntertainmentLevel == 1)
 			{
 				radio_particles.Pause();
 			}
@@ -340,7 +343,7 @@ public partial class PlaygroundController : BaseController
 		}
 		else
 		{
-			if (Upgrades.Instance.EntertainmentLevel == 2)
+			if (Upgrades.Instance.EntertainmentLevel == 1)
 			{
 				radio_particles.Play();
 			}
@@ -418,6 +421,7 @@ public partial class PlaygroundController : BaseController
 		{
 			LevelsController.Instance.IncreaseLevel();
 			failed_times_for_round = 0;
+			RateMeDialog.Instance.AskRate();
 		}
 		else
 		{
@@ -461,6 +465,32 @@ public partial class PlaygroundController : BaseController
 			customer_1.Init(pos, customer_dy);
 			customers.Add(customer_1);
 		}
+	}
+
+	/// <summary>
+	/// Shows the text of the current hint, one for each step of the first service; after the last one the hints
+	/// end.
+	/// </summary>
+	public void ShowHint()
+	{
+		hint_text.text = LocalizationManager.Instance.GetString("hint_" + hint_number);
+		AudioController.PlaySound(hint_sound);
+
+		is_hint_enable = true;
+		is_hint_animating = true;
+		hint_group.DOKill();
+		hint_group.DOFade(1f, 0.5f).OnComplete(() => is_hint_animating = false);
+
+		hint_number++;
+		is_hint_active = hint_number < hints_count;
+	}
+
+	public void HideHint()
+	{
+		is_hint_enable = false;
+		is_hint_animating = true;
+		hint_group.DOKill();
+		hint_group.DOFade(0f, 0.5f).OnComplete(() => is_hint_animating = false);
 	}
 
 	public void RemoveCustomer(Customer _customer)
@@ -522,7 +552,7 @@ public partial class PlaygroundController : BaseController
 	{
 		for (int i = 0; i < tables.Length; i++)
 		{
-			if (tables[i].isActiveAndEnabled && tables[i].State != TableState.FREED)
+			if (tables[i].isActiveAndEnabled && tables[i].State != TableState.FREE)
 			{
 				return false;
 			}	

@@ -1,5 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
+using Spine.Unity;
 
 public class Waiter : MonoBehaviour
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Spine.Unity;
 
 public enum TableState
 {
@@ -12,6 +13,45 @@ public enum WaiterState
 {
     STANDING,
     MOVING
+}
+
+public enum CustomerState
+{
+    STARTING,
+    COMMING_IN,
+    MOVING,
+    WAITING_TABLE,
+    CHOOSING,
+    WAITING_WAITER,
+    WAITING_ORDER,
+    EATING,
+    WAITING_PAIR,
+    GOING_AWAY
+}
+
+public enum CatalogUpgradeType
+{
+    ROLLERS,
+    TABLE,
+    CHAIR,
+    CHEFS,
+    ENTERTAINMENT,
+    DECORATIONS
+}
+
+public struct CatalogUpgradeGroup
+{
+    public CatalogItem[] items;
+    public int upgrade_level;
+}
+
+[System.Serializable]
+public struct DishSprite
+{
+    public Sprite sprite;
+    public Sprite plate;
+    public bool need_plate;
+    public int price;
 }
 
 [System.Serializable]
@@ -55,6 +95,13 @@ public struct Point
 {
     public Vector3 point;
     public GameObject referenced_object;
+}
+
+[System.Serializable]
+public struct Edge
+{
+    public int point_a;
+    public int point_b;
 }
 
 public enum TRANSITION_TYPE

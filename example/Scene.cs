@@ -176,7 +176,8 @@ public static class Scene
         CatalogContrloller c = Root<CatalogContrloller>("Catalog").GetComponent<CatalogContrloller>();
         c.catalog_pages = Enumerable.Range(0, 3).Select(i => Obj("page_" + i, c.transform, 0, 0)).ToArray();
         c.catalog_pages_text = Enumerable.Range(0, 3).Select(i => Obj("page_text_" + i, c.transform, 0, 0)).ToArray();
-        c.bookmarks = Enumerable.Range(0, 3).Select(i => Button("bookmark_" + i, c.transform, 6, 2 - 2 * i, ButtonController.ButtonType.BOOKMARK).gameObject).ToArray();
+        Transform bookmarks = Obj("bookmarks", c.transform, 7, 0).transform;
+        c.bookmarks = Enumerable.Range(0, 3).Select(i => Button("bookmark_" + i, bookmarks, 0, 2 - 2 * i, ButtonController.ButtonType.BOOKMARK).gameObject).ToArray();
         c.rollers = Items(c.catalog_pages[0], "rollers", CatalogUpgradeType.ROLLERS, 2, 60, 120, 200, 300);
         c.chefs = Items(c.catalog_pages[0], "chefs", CatalogUpgradeType.CHEFS, -2, 90, 150, 250);
         c.tables = Items(c.catalog_pages[1], "tables", CatalogUpgradeType.TABLE, 2, 50, 120, 220);
@@ -186,7 +187,7 @@ public static class Scene
         c.not_enough_money_text = Add<Text>(Obj("not_enough_money_text", c.transform, 0, -4));
         Add<UITextLocalization>(c.not_enough_money_text.gameObject).localization_key = "not_enough_money";
         c.bank_money_text = Add<Text>(Obj("bank_money_text", c.transform, -6, 4));
-        Button("catalog_back", c.transform, 7, 4.5f, ButtonController.ButtonType.CATALOG_BACK);
+        Button("catalog_back", c.transform, 7, 4, ButtonController.ButtonType.CATALOG_BACK);
         return c;
     }
 

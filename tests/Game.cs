@@ -32,6 +32,33 @@ public static class Game
         Wait(6.5f);
     }
 
+    /// <summary>Builds the scene anew on the progress kept so far, as the next run of the game.</summary>
+    public static void Restart()
+    {
+        Scene.Build();
+        Host.Frame(Program.FrameTime);
+    }
+
+    /// <summary>Runs frames until the screen shows the text, at most for the given seconds.</summary>
+    public static void WaitFor(string shown, float seconds = 30)
+    {
+        WaitUntil(() => Look().Contains(shown), seconds, "never shown: " + shown);
+    }
+
+    public static void WaitUntil(Func<bool> done, float seconds, string what)
+    {
+        for (float t = 0; !done(); t += Program.FrameTime)
+        {
+            Assert.True(t < seconds, what);
+            Host.Frame(Program.FrameTime);
+        }
+    }
+
+    public static Customer[] Customers()
+    {
+        return Host.Objects.Select(o => o.GetComponent<Customer>()).Where(c => c != null && c.gameObject.activeInHierarchy).ToArray();
+    }
+
     public static void Wait(float seconds)
     {
         Program.Wait(seconds);

@@ -42,6 +42,8 @@ public class DayTests
         EndDay();
         Assert.Contains("\"Day failed\"", Game.Look());
         Assert.DoesNotContain("next_day", Game.Look());
+        Game.Tap("catalog");
+        Assert.Contains("catalog (-2.0, -3.0) sprite catalog_off", Game.Look());
         Assert.Equal(0, PlayerPrefs.GetInt("CURRENT_LEVEL"));
 
         Game.Tap("restart");

@@ -44,13 +44,19 @@ public class MenuTests
         Assert.Contains("play_text (0.0, -1.0) \"Играть\"", Game.Look());
     }
 
-    [Fact]
-    public void TheMapWalksToTheNextCafeOncePerSeventhLevel()
+    /// <summary>Plays from the menu on the given level, until the map's character has spoken.</summary>
+    private static void OpenMap(int level)
     {
-        Game.Start(("Intro", 0), ("CURRENT_LEVEL", 7));
+        Game.Start(("Intro", 0), ("CURRENT_LEVEL", level));
         Game.Wait(2.1f);
         Game.Tap("play");
         Game.Wait(4.5f);
+    }
+
+    [Fact]
+    public void TheMapWalksToTheNextCafeOncePerSeventhLevel()
+    {
+        OpenMap(7);
         Assert.Contains("\"We have earned enough, let's open the next cafe!\"", Game.Look());
         Game.Tap("map_touch");
         Game.Wait(4);
@@ -70,10 +76,7 @@ public class MenuTests
     [Fact]
     public void TheOutroPlaysOnceAtTheLastCafe()
     {
-        Game.Start(("Intro", 0), ("CURRENT_LEVEL", 28));
-        Game.Wait(2.1f);
-        Game.Tap("play");
-        Game.Wait(4.5f);
+        OpenMap(28);
         Assert.Contains("\"Every cafe is open. Thank you, partner!\"", Game.Look());
         Game.Tap("map_touch");
         Game.Wait(0.5f);

@@ -193,13 +193,6 @@ namespace UnityEngine
             return by == 0 ? value : value / by;
         }
 
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
         public bool IsChildOf(Transform other)
         {
             for (Transform t = this; t != null; t = t.parent)
@@ -640,8 +633,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 one { get { return new Vector2(1, 1); } }
-
         public static float Distance(Vector2 a, Vector2 b)
         {
             return (float)Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
@@ -847,7 +838,7 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 offset;
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
     }
 
     public static class Physics2D
@@ -923,20 +914,9 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
         public void SetBool(string name, bool value) { bools[name] = value; }
-
-        public bool GetBool(string name)
-        {
-            bool value;
-            return bools.TryGetValue(name, out value) && value;
-        }
-
-        internal override void OnCloned()
-        {
-            bools = new Dictionary<string, bool>(bools);
-        }
     }
 
     public class ParticleSystem : Component

@@ -78,4 +78,25 @@ public class DayTests
         Assert.Contains("play (0.0, -1.0) sprite play_on", Game.Look());
         Assert.Empty(Game.Customers());
     }
+
+    [Fact]
+    public void PauseStopsTheRadioAndTheTelevision()
+    {
+        Game.StartDay(("ENTERTAINMENT_LEVEL", 1));
+        Game.Tap("pause");
+        Assert.True(PlaygroundController.Instance.radio_particles.isPaused);
+        Game.Wait(0.6f);
+        Game.Tap("resume");
+        Game.Wait(0.6f);
+        Assert.False(PlaygroundController.Instance.radio_particles.isPaused);
+
+        Game.StartDay(("ENTERTAINMENT_LEVEL", 2));
+        Game.Tap("pause");
+        Assert.Equal(0, PlaygroundController.Instance.tv_animation.state.TimeScale);
+        Assert.False(PlaygroundController.Instance.radio_particles.isPaused);
+        Game.Wait(0.6f);
+        Game.Tap("resume");
+        Game.Wait(0.6f);
+        Assert.Equal(1, PlaygroundController.Instance.tv_animation.state.TimeScale);
+    }
 }

@@ -212,11 +212,14 @@ namespace DG.Tweening
         {
             TweenerCore<Vector3, Path, PathOptions> tween = new TweenerCore<Vector3, Path, PathOptions>();
             List<Vector3> points = new List<Vector3>();
-            tween.begin = () => points = new[] { transform.position }.Concat(path).ToList();
+            float length = 0;
+            tween.begin = () =>
+            {
+                points = new[] { transform.position }.Concat(path).ToList();
+                for (int i = 0; i < points.Count - 1; i++) length += Vector3.Distance(points[i], points[i + 1]);
+            };
             tween.apply = e =>
             {
-                float length = 0;
-                for (int i = 0; i < points.Count - 1; i++) length += Vector3.Distance(points[i], points[i + 1]);
                 float left = length * e;
                 for (int i = 0; i < points.Count - 1; i++)
                 {

@@ -220,6 +220,7 @@ namespace UnityEngine
         private static readonly List<Routine> routines = new List<Routine>();
         private static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
         private static bool loaded;
+        private static readonly MethodInfo member_clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance);
 
         private class Routine
         {
@@ -506,10 +507,9 @@ namespace UnityEngine
             if (parent != null) target.SetParent(parent, false);
             map[original] = obj;
             map[source] = target;
-            MethodInfo clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance);
             foreach (Component component in original.components.Where(c => !(c is Transform)))
             {
-                Component copy = (Component)clone.Invoke(component, null);
+                Component copy = (Component)member_clone.Invoke(component, null);
                 copy.gameObject = obj;
                 MonoBehaviour behaviour = copy as MonoBehaviour;
                 if (behaviour != null) behaviour.awoken = behaviour.live = behaviour.started = false;

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Starts the game from the example's scene and runs it on commands read from standard input, one a line:
-/// wait SECONDS, tap NAME, look. End of input quits.
+/// wait SECONDS, tap NAME, tap X Y, look. End of input quits.
 /// </summary>
 public static class Program
 {
@@ -28,7 +28,10 @@ public static class Program
                     Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
                     break;
                 case "tap":
-                    if (!Tap(words[1])) Console.WriteLine("no " + words[1]);
+                    string[] xy = words[1].Split(' ');
+                    float x, y;
+                    if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) TapAt(new Vector2(x, y));
+                    else if (!Tap(words[1])) Console.WriteLine("no " + words[1]);
                     break;
                 case "look":
                     Console.Write(Look());
@@ -36,7 +39,7 @@ public static class Program
                 case "":
                     break;
                 default:
-                    Console.WriteLine("commands: wait SECONDS, tap NAME, look");
+                    Console.WriteLine("commands: wait SECONDS, tap NAME, tap X Y, look");
                     break;
             }
         }
@@ -57,9 +60,15 @@ public static class Program
         GameObject target = Host.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
         if (target == null) return false;
         BoxCollider2D box = target.GetComponent<BoxCollider2D>();
-        Host.Tap(target.transform.position + (box == null ? Vector3.zero : Vector3.Scale(target.transform.lossyScale, box.offset)));
-        Host.Frame(FrameTime);
+        TapAt(target.transform.position + (box == null ? Vector3.zero : Vector3.Scale(target.transform.lossyScale, box.offset)));
         return true;
+    }
+
+    /// <summary>One tap at a point of the screen, in the coordinates that look prints, then one frame.</summary>
+    public static void TapAt(Vector2 point)
+    {
+        Host.Tap(point);
+        Host.Frame(FrameTime);
     }
 
     /// <summary>The screen as text: one line an active object that shows something.</summary>

@@ -132,6 +132,9 @@ public static class Scene
         p.hint_text = Add<Text>(Obj("hint_text", p.hint_group.transform, 0, 0));
         p.collect_all_money_text = Add<Text>(Obj("collect_all_money_text", t, 0, 3));
         Add<UITextLocalization>(p.collect_all_money_text.gameObject).localization_key = "collect_all_money";
+        p.collect_all_money_anim = Add<DOTweenAnimation>(p.collect_all_money_text.gameObject);
+        p.arrow_group = Obj("arrow_group", t, 0, 0, Art("arrow"), -1);
+        p.closed_table = Obj("closed_table", t, 7, 0, Art("closed")).transform;
 
         p.plants = Obj("plants", t, -7, 2, Art("plants"));
         p.picture = Obj("picture", t, 0, 3.5f, Art("picture"));

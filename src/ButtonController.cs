@@ -55,8 +55,9 @@ namespace SyteRoLibrary
         }
 
         /// <summary>
-        /// Ignored while the menu animates or the button is disabled; while the catalog tutorial runs, only its
-        /// current object answers and moves it on.
+        /// Ignored while the menu animates or the button is disabled; while the rate dialog is up, only its buttons
+        /// answer, even over the catalog tutorial; otherwise, while the tutorial runs, only its current object answers
+        /// and moves it on.
         /// </summary>
         public override bool OnTouchDown(Vector2 point)
         {
@@ -66,7 +67,14 @@ namespace SyteRoLibrary
             }
 
             CatalogTutorial tutorial = CatalogTutorial.Instance;
-            if (tutorial.IsTutorialActive)
+            if (RateMeDialog.Instance.IsEnabled())
+            {
+                if (type != ButtonType.RATE_NOW && type != ButtonType.RATE_LATER)
+                {
+                    return false;
+                }
+            }
+            else if (tutorial.IsTutorialActive)
             {
                 if (!tutorial.IsCurrentObject(gameObject))
                 {
@@ -120,8 +128,8 @@ namespace SyteRoLibrary
                 case ButtonType.LANGUAGE:
                     // Language buttons are named after their column in the strings sheet.
                     Languages.Instance.SetLanguage(name);
-                    MenuController.Instance.SetupLanguagesBtn();
-                    MenuController.Instance.EnableLanguages(false);
+                    // Entering the menu again shows its texts in the new language, closes the selector and sets the flag.
+                    GameManager.Instance.LayoutTransition(GameManager.Scenes.Menu);
                     break;
                 case ButtonType.NO_ADS:
                     BillingManager.Instance.Purchase(BillingManager.SKU_ADMOB);
@@ -139,6 +147,7 @@ namespace SyteRoLibrary
                     PlaygroundController.Instance.Pause(false);
                     break;
                 case ButtonType.MENU:
+                    PlaygroundController.Instance.Pause(false);
                     GameManager.Instance.LayoutTransition(GameManager.Scenes.Menu);
                     break;
                 case ButtonType.NEXT_DAY:
@@ -168,6 +177,7 @@ namespace SyteRoLibrary
             {
                 catalog.BuyUpgrade(item);
                 catalog.SaveUpgrades();
+                MoneyController.Instance.SaveMoney();
                 catalog.SetBankMoney();
             }
             else

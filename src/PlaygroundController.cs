@@ -404,6 +404,7 @@ public partial class PlaygroundController : BaseController
 		game_over = true;
 
 		MoneyController.Instance.EndDay();
+		MoneyController.Instance.SaveMoney();
 
 		SetupFinalScreen();
 		ShowFinishScreen();

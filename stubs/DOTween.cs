@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): a small tween runner driven by the player's frames, with the shortcuts,
-// eases and controls that the game calls, and DOTweenAnimation as a looping scale pulse.
+// eases and controls that the game calls, and DOTweenAnimation as a looping text fade.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -252,16 +252,17 @@ namespace DG.Tweening
         }
     }
 
-    /// <summary>A looping scale pulse on its transform: DOPlay starts it, DOPause stops it.</summary>
+    /// <summary>
+    /// A looping fade of its object's text, in over a second and out over the next, as the editor would set it up:
+    /// DOPlay starts it, DOPause stops it where it is.
+    /// </summary>
     public class DOTweenAnimation : MonoBehaviour
     {
         private bool playing;
         private float phase;
-        private Vector3? base_scale;
 
         public void DOPlay()
         {
-            if (base_scale == null) base_scale = transform.localScale;
             playing = true;
         }
 
@@ -274,7 +275,10 @@ namespace DG.Tweening
         {
             if (!playing) return;
             phase += Time.deltaTime;
-            transform.localScale = base_scale.Value * (1 + 0.1f * Mathf.Sin(phase * 2 * (float)Math.PI));
+            Text text = GetComponent<Text>();
+            Color color = text.color;
+            color.a = 1 - Mathf.Abs(phase % 2 - 1);
+            text.color = color;
         }
     }
 }

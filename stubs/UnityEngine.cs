@@ -616,11 +616,6 @@ namespace UnityEngine
         {
             return value >= 0 ? 1f : -1f;
         }
-
-        public static float Sin(float value)
-        {
-            return (float)Math.Sin(value);
-        }
     }
 
     public struct Vector2

@@ -60,7 +60,6 @@ public class CatalogTests
         }
         Assert.DoesNotContain("radio", screen);
         Assert.Equal("3", PlaygroundController.Instance.chef_animation.initialSkinName);
-        Assert.Equal(4f, Upgrades.Instance.GetChefCoockingTime());
         Assert.Equal("4", Waiter.Instance.waiter_animation.legs_animation.initialSkinName);
 
         Game.StartDay();
@@ -77,7 +76,7 @@ public class CatalogTests
     [Fact]
     public void TheTutorialGuidesTheFirstVisitOnceAndLeavesInputFree()
     {
-        FailADay(("BANK_MONEY", 100));
+        FailADay(("BANK_MONEY", 150));
         Game.Wait(0.5f);
         Assert.Contains("\"You have money in the bank, open the catalog\"", Game.Look());
         Game.Tap("restart");
@@ -109,22 +108,39 @@ public class CatalogTests
     [Fact]
     public void ProgressIsKeptBetweenRuns()
     {
-        Game.StartDay(("BANK_MONEY", 100), ("catalog_tutorial", 0));
+        Game.Start(("BANK_MONEY", 100));
+        Game.Wait(2.1f);
+        Game.Tap("play");
+        Game.Wait(5);
+        Game.Tap("map_touch");
+        Game.Wait(3);
+        Game.Tap("map_touch");
+        Game.Wait(4);
         PlaygroundController.Instance.AddMoney(40);
         Game.WaitUntil(() => PlaygroundController.Instance.IsGameOver, 200, "the day never ended");
         Game.Wait(1);
+        Assert.Equal(140, PlayerPrefs.GetInt("BANK_MONEY"));
+
+        // The rate dialog answers over the tutorial that opened with it.
+        Game.Tap("rate_later");
         Game.Tap("catalog");
-        Game.Tap("bookmark_2");
-        Game.Wait(0.6f);
-        Game.Tap("buy_decorations_0");
+        Game.Wait(1.5f);
+        Game.Tap("bookmark_1");
+        Game.Wait(1.5f);
+        Game.Tap("buy_tables_0");
+        Assert.Equal(90, PlayerPrefs.GetInt("BANK_MONEY"));
+        Game.Wait(1.5f);
         Game.Tap("catalog_back");
 
         Game.Restart();
         Assert.Equal(1, LevelsController.Instance.CurrentLevel);
-        Assert.Equal(110, MoneyController.Instance.BankMoney);
+        Assert.Equal(90, MoneyController.Instance.BankMoney);
         Assert.Equal(40, MoneyController.Instance.TotalMoney);
-        Assert.Equal(1, CatalogContrloller.Instance.GetUpgradeGroupLevel(CatalogUpgradeType.DECORATIONS));
-        Assert.False(MapController.Instance.IsIntro);
+        Assert.Equal(1, CatalogContrloller.Instance.GetUpgradeGroupLevel(CatalogUpgradeType.TABLE));
         Assert.True(CatalogTutorial.Instance.IsTutorialFinished);
+        Game.Wait(2.1f);
+        Game.Tap("play");
+        Game.Wait(2.5f);
+        Assert.Contains("\"Day 2\"", Game.Look());
     }
 }

@@ -26,6 +26,7 @@ public class DayTests
         Assert.DoesNotContain("restart", screen);
         Assert.Equal(1, PlayerPrefs.GetInt("CURRENT_LEVEL"));
 
+        Game.Tap("rate_later");
         Game.Tap("next_day");
         Game.Wait(0.5f);
         Assert.Contains("\"Day 2\"", Game.Look());
@@ -57,7 +58,7 @@ public class DayTests
     [Fact]
     public void PauseStopsTheCafeUntilResumedAndItsMenuButtonLeaves()
     {
-        Game.StartDay();
+        Game.StartDay(("ENTERTAINMENT_LEVEL", 2));
         Game.WaitUntil(() => Game.Customers().Length > 0, 20, "nobody came");
         Customer customer = Game.Customers()[0];
         Game.Tap("pause");
@@ -77,6 +78,10 @@ public class DayTests
         Game.Tap("menu");
         Assert.Contains("play (0.0, -1.0) sprite play_on", Game.Look());
         Assert.Empty(Game.Customers());
+        Game.Tap("play");
+        Game.Wait(2.5f);
+        Assert.Equal(1, PlaygroundController.Instance.tv_animation.state.TimeScale);
+        Assert.Equal(1, Waiter.Instance.waiter_animation.head_animation.state.TimeScale);
     }
 
     [Fact]

@@ -34,8 +34,8 @@ public class MenuTests
         Game.Wait(0.5f);
         Assert.Contains("Russian (1.0, 0.0) sprite flag_Russian_on", Game.Look());
         Game.Tap("Russian");
-        Game.Wait(0.5f);
         Assert.Contains("languages (5.5, -4.0) sprite flag_Russian_on", Game.Look());
+        Assert.Contains("play_text (0.0, -1.0) \"Играть\"", Game.Look());
         Assert.DoesNotContain("English", Game.Look());
 
         Game.Restart();

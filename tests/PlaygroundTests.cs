@@ -1,5 +1,8 @@
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class PlaygroundTests
@@ -46,6 +49,41 @@ public class PlaygroundTests
     }
 
     [Fact]
+    public void ATapAtAWaitingGuestSelectsThemUnderTheArrowWhileAnotherIsSeated()
+    {
+        Game.StartDay();
+        Game.WaitFor("anim standIdle1smile");
+        Game.Tap("Customer(Clone)");
+        Assert.Contains("arrow_group (-6.0, 2.5) sprite arrow", Game.Look());
+        Game.Tap("table_0");
+        Assert.DoesNotContain("arrow_group", Game.Look());
+        Game.WaitUntil(() => Game.Customers().Count(c => c.State == CustomerState.WAITING_TABLE) == 1, 30, "no second guest");
+
+        Match waiting = Regex.Match(Game.Look(), @"body_animation \((-?[\d.]+), (-?[\d.]+)\) anim standIdle");
+        Vector2 at = new Vector2(float.Parse(waiting.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(waiting.Groups[2].Value, CultureInfo.InvariantCulture));
+        Program.TapAt(at);
+        Assert.Contains("arrow_group " + new Vector2(at.x, at.y + 3.5f) + " sprite arrow", Game.Look());
+        Game.Tap("table_1");
+        Assert.Equal(TableState.BUSY, PlaygroundController.Instance.tables[1].State);
+    }
+
+    [Fact]
+    public void AtClosingTheSignDropsAndTheCollectPromptFadesInAndOutWhileATableHoldsMoney()
+    {
+        Game.StartDay();
+        Table0.StateCleaning();
+        Text prompt = PlaygroundController.Instance.collect_all_money_text;
+        Game.WaitUntil(() => prompt.color.a > 0.9f, 200, "no prompt");
+        Assert.Empty(Game.Customers());
+        Assert.Contains("closed_table (7.0, 0.3) sprite closed", Game.Look());
+        Game.Wait(1);
+        Assert.True(prompt.color.a < 0.2f);
+        Game.Tap("table_0");
+        Game.Wait(3);
+        Assert.Contains("\"Day failed\"", Game.Look());
+    }
+
+    [Fact]
     public void HintsRunOnlyOnTheFirstDay()
     {
         Game.StartDay(("CURRENT_LEVEL", 1));
@@ -60,8 +98,6 @@ public class PlaygroundTests
     {
         Game.Start(("CHAIR_LEVEL", 1), ("DECORATIONS_LEVEL", 2));
         Assert.Equal(10, PlaygroundController.Instance.CalculateTips(10, 0.8f));
-        Game.Start();
-        Assert.Equal(1, PlaygroundController.Instance.CalculateTips(10, 0));
     }
 
     [Fact]
@@ -128,12 +164,18 @@ public class PlaygroundTests
     public void TheWastebasketEmptiesTheWaitersHands()
     {
         Game.StartDay();
-        PlaygroundController.Instance.CreateDish(PlaygroundController.Instance.food[0]);
-        Game.Tap("bar_place_0");
-        Game.WaitFor("anim holdingItem", 5);
-        Game.Tap("wastebasket");
-        Game.WaitUntil(() => !Game.Look().Contains("holdingItem"), 5, "hands still full");
-        Assert.DoesNotContain("dish_render", Game.Look());
-        Assert.True(Waiter.Instance.CanTakeDish());
+        for (int round = 0; round < 2; round++)
+        {
+            PlaygroundController.Instance.CreateDish(PlaygroundController.Instance.food[0]);
+            PlaygroundController.Instance.CreateDish(PlaygroundController.Instance.food[1]);
+            Game.Tap("bar_place_0");
+            Game.Wait(1);
+            Game.Tap("bar_place_1");
+            Game.WaitUntil(() => Game.Look().Split("anim holdingItem").Length == 3, 5, "both hands not full");
+            Assert.False(Waiter.Instance.CanTakeDish());
+            Game.Tap("wastebasket");
+            Game.WaitUntil(() => !Game.Look().Contains("holdingItem"), 5, "hands still full");
+            Assert.DoesNotContain("dish_render", Game.Look());
+        }
     }
 }

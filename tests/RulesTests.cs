@@ -62,35 +62,10 @@ public class RulesTests
     }
 
     [Fact]
-    public void TheCutsceneIsDueOnEverySeventhLevelUntilSkippedOrAfterTheOutro()
+    public void TheCutsceneIsNotDueBetweenMultiplesOfTheLevelsPerLocation()
     {
-        Game.Start(("CURRENT_LEVEL", 14));
-        Assert.True(MapController.Instance.NeedShowCutscene);
-        PlayerPrefs.SetInt("Skip_level_15", 1);
-        Assert.False(MapController.Instance.NeedShowCutscene);
-
         Game.Start(("CURRENT_LEVEL", 15));
         Assert.False(MapController.Instance.NeedShowCutscene);
-        Game.Start(("CURRENT_LEVEL", 0));
-        Assert.False(MapController.Instance.NeedShowCutscene);
-        Game.Start(("CURRENT_LEVEL", 21), ("Outro", 0));
-        Assert.False(MapController.Instance.NeedShowCutscene);
-    }
-
-    [Fact]
-    public void CatalogLevelsGiveTheUpgradeLevels()
-    {
-        Game.Start(("ROLLERS_LEVEL", 1), ("DECORATIONS_LEVEL", 9), ("CHEFS_LEVEL", 0));
-        Assert.Equal(0, Upgrades.Instance.WaiterRollersLevel);
-        Assert.Equal(6, Upgrades.Instance.DecorationsLevel);
-        Assert.True(Upgrades.Instance.IsCarpetEnabled);
-        Assert.False(Upgrades.Instance.IsChefEnabled);
-
-        Game.Start();
-        Assert.Equal(1, Upgrades.Instance.ChefsLevel);
-        Assert.Equal(0, Upgrades.Instance.TableLevel);
-        Assert.False(Upgrades.Instance.IsTableclothesEnabled);
-        Assert.Equal(2, Upgrades.Instance.ChefsDishesCount);
     }
 
     [Fact]

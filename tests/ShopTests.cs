@@ -52,6 +52,10 @@ public class ShopTests
         PlaygroundController.Instance.AddMoney(40);
         Game.WaitUntil(() => PlaygroundController.Instance.IsGameOver, 200, "the day never ended");
         Assert.Contains("rate_later", Game.Look());
+        Game.Tap("next_day");
+        Game.Tap("catalog");
+        Game.Wait(0.5f);
+        Assert.Contains("\"Day succeeded!\"", Game.Look());
         Game.Tap("rate_later");
         Assert.DoesNotContain("rate_later", Game.Look());
 

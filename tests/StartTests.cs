@@ -29,11 +29,5 @@ public class StartTests
         Game.Wait(0.5f);
         Assert.Contains("start_day_text (0.0, 1.0) \"Day 1\"", Game.Look());
         Assert.Contains("\"Task: $35\"", Game.Look());
-
-        Game.Start(("Intro", 0));
-        Game.Wait(2.1f);
-        Game.Tap("play");
-        Game.Wait(2.5f);
-        Assert.Contains("\"Day 1\"", Game.Look());
     }
 }

@@ -7,8 +7,7 @@ public class CatalogTests
     private static void FailADay(params (string key, int value)[] saved)
     {
         Game.StartDay(saved);
-        Game.WaitUntil(() => PlaygroundController.Instance.IsGameOver, 200, "the day never ended");
-        Game.Wait(1);
+        Game.EndDay();
     }
 
     [Fact]
@@ -100,8 +99,7 @@ public class CatalogTests
         Game.Tap("restart");
         Game.Wait(0.5f);
         Assert.Contains("\"Day 1\"", Game.Look());
-        Game.WaitUntil(() => PlaygroundController.Instance.IsGameOver, 200, "the day never ended");
-        Game.Wait(1);
+        Game.EndDay();
         Assert.DoesNotContain("tutorial_text", Game.Look());
     }
 
@@ -117,8 +115,7 @@ public class CatalogTests
         Game.Tap("map_touch");
         Game.Wait(4);
         PlaygroundController.Instance.AddMoney(40);
-        Game.WaitUntil(() => PlaygroundController.Instance.IsGameOver, 200, "the day never ended");
-        Game.Wait(1);
+        Game.EndDay();
         Assert.Equal(140, PlayerPrefs.GetInt("BANK_MONEY"));
 
         // The rate dialog answers over the tutorial that opened with it.

@@ -3,19 +3,12 @@ using Xunit;
 
 public class DayTests
 {
-    /// <summary>Runs the clock out and waits until every guest has gone and the results show.</summary>
-    private static void EndDay()
-    {
-        Game.WaitUntil(() => PlaygroundController.Instance.IsGameOver, 200, "the day never ended");
-        Game.Wait(1);
-    }
-
     [Fact]
     public void ASuccessfulDayRaisesTheLevelAndTheBank()
     {
         Game.StartDay(("BANK_MONEY", 20));
         PlaygroundController.Instance.AddMoney(36);
-        EndDay();
+        Game.EndDay();
         string screen = Game.Look();
         Assert.Contains("\"Day succeeded!\"", screen);
         Assert.Contains("needed_sum (2.0, 2.0) \"$35\"", screen);
@@ -40,7 +33,7 @@ public class DayTests
         Game.StartDay();
         PlaygroundController.Instance.AddMoney(35);
         Game.WaitUntil(() => TimeController.Instance.IsDayOver, 121, "the clock never closed");
-        EndDay();
+        Game.EndDay();
         Assert.Contains("\"Day failed\"", Game.Look());
         Assert.DoesNotContain("next_day", Game.Look());
         Game.Tap("catalog");

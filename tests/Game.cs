@@ -39,6 +39,13 @@ public static class Game
         Host.Frame(Program.FrameTime);
     }
 
+    /// <summary>Runs the clock out and waits until every guest has gone and the results show.</summary>
+    public static void EndDay()
+    {
+        WaitUntil(() => PlaygroundController.Instance.IsGameOver, 200, "the day never ended");
+        Wait(1);
+    }
+
     /// <summary>Runs frames until the screen shows the text, at most for the given seconds.</summary>
     public static void WaitFor(string shown, float seconds = 30)
     {

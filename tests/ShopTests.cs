@@ -50,7 +50,7 @@ public class ShopTests
     {
         Game.StartDay(("catalog_tutorial", 0));
         PlaygroundController.Instance.AddMoney(40);
-        Game.WaitUntil(() => PlaygroundController.Instance.IsGameOver, 200, "the day never ended");
+        Game.EndDay();
         Assert.Contains("rate_later", Game.Look());
         Game.Tap("next_day");
         Game.Tap("catalog");
@@ -62,7 +62,7 @@ public class ShopTests
         Game.Tap("next_day");
         Game.Wait(3.6f);
         PlaygroundController.Instance.AddMoney(50);
-        Game.WaitUntil(() => PlaygroundController.Instance.IsGameOver, 200, "the day never ended");
+        Game.EndDay();
         Assert.Contains("rate_now", Game.Look());
         Assert.Contains("Application.OpenURL: market://details?id=com.example.cafe", Game.Printed(() => Game.Tap("rate_now")));
         Assert.DoesNotContain("rate_now", Game.Look());
@@ -72,7 +72,7 @@ public class ShopTests
         Game.Tap("play");
         Game.Wait(3.6f);
         PlaygroundController.Instance.AddMoney(60);
-        Game.WaitUntil(() => PlaygroundController.Instance.IsGameOver, 200, "the day never ended");
+        Game.EndDay();
         Assert.Contains("next_day", Game.Look());
         Assert.DoesNotContain("rate_now", Game.Look());
     }

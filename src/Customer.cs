@@ -570,9 +570,10 @@ public class Customer : InputBase
             if (has_pair)
             {
                 // The first of a pair to finish waits; the second to finish sends both away
-                // together.
+                // together. A partner already leaving lets this one leave alone.
                 switch (pair.State)
                 {
+                    case CustomerState.WAITING_WAITER:
                     case CustomerState.WAITING_ORDER:
                     case CustomerState.EATING:
                         StateWaitingPair();
@@ -580,6 +581,9 @@ public class Customer : InputBase
                     case CustomerState.WAITING_PAIR:
                         StateGoingAway();
                         pair.StateGoingAway();
+                        break;
+                    case CustomerState.GOING_AWAY:
+                        StateGoingAway();
                         break;
                 }
             }
@@ -727,7 +731,7 @@ public class Customer : InputBase
 
         // Adds an approach point 0.5 left of the seat before the final target; this overwrites the
         // last waypoint of the chosen path.
-        cur_path_new[path_len - 1] = new Vector3(target_pos.x - 0.5f, cur_path[path_len - 1].y, cur_path[path_len - 1].y);
+        cur_path_new[path_len - 1] = new Vector3(target_pos.x - 0.5f, cur_path[path_len - 1].y, cur_path[path_len - 1].z);
         
         cur_path_new[path_len] = target_pos;
 

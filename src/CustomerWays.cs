@@ -172,13 +172,13 @@ public class CustomerWays : MonoBehaviour
 			}
 			
 			closed.Add(current_point);
-			// Vector3.zero comes back when no unvisited node has a finite distance, which ends the
+			// A closed point comes back when no unvisited node has a finite distance, which ends the
 			// search.
 			current_point = GetKnownPoint(closed);
 			
 			// Stopping once end is the nearest unvisited node is enough, since its distance can no
 			// longer shrink.
-			if (closed.Count == waypoints.Count || current_point.Equals(Vector3.zero) || current_point.Equals(end))
+			if (closed.Count == waypoints.Count || closed.Contains(current_point) || current_point.Equals(end))
 				break;
 			
 			// The cap of 100 visits bounds the loop; hitting it yields an empty path.
@@ -256,7 +256,7 @@ public class CustomerWays : MonoBehaviour
 
 	private Vector3 GetKnownPoint(List<Vector3> closed)
 	{
-		Vector3 res = Vector3.zero;
+		Vector3 res = closed[0];
 
 		float min = float.PositiveInfinity;
 

@@ -39,7 +39,7 @@ public class LocalizationManager : MonoBehaviour {
         }
       }
       // A repeated key makes Add throw, so keys must be unique in the sheet.
-      languages.Add(list[i][KEY].ToString(), lang);
+      languages.Add(key, lang);
     }
     is_ready = true;
   }

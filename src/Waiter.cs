@@ -353,11 +353,17 @@ public class Waiter : MonoBehaviour
 				// Vector2.Distance ignores z, matching the distances used by Ways.
 				dist += Vector2.Distance( path[ j ], path[ j + 1 ] );
 			}
-			if( dist < _path_dist )
+			// An empty path means FindPath gave up on this point.
+			if( path.Length > 0 && dist < _path_dist )
 			{
 				_path_dist = dist;
 				_path = path;
 			}
+		}
+
+		if( _path.Length == 0 )
+		{
+			return;
 		}
 
 		StateMoving( _path, _path_dist, () =>

@@ -167,9 +167,8 @@ public class Ways : MonoBehaviour
 			closed.Add( curr );
 			curr = GetKnownPoint( closed );
 
-			// Vector3.zero doubles as "no reachable node left". A waypoint placed exactly at the
-			// origin therefore ends the search.
-			if( closed.Count == waypoints.Count || curr.Equals( Vector3.zero ) || curr.Equals( end ) )
+			// A closed point comes back when no reachable node is left.
+			if( closed.Count == waypoints.Count || closed.Contains( curr ) || curr.Equals( end ) )
 			{
 				break;
 			}
@@ -245,7 +244,7 @@ public class Ways : MonoBehaviour
 
 	private Vector3 GetKnownPoint( List< Vector3 > closed )
 	{
-		var point = Vector3.zero;
+		var point = closed[ 0 ];
 		var min = float.PositiveInfinity;
 
 		for( int i = 0; i < nodes.Count; ++i )

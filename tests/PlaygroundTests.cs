@@ -164,6 +164,9 @@ public class PlaygroundTests
     public void TheWastebasketEmptiesTheWaitersHands()
     {
         Game.StartDay();
+        // A second point at the wastebasket that no way reaches is passed over.
+        Ways.Instance.waypoints.Add(new Point { point = new Vector3(9, 3), referenced_object = Host.Objects.First(o => o.name == "wastebasket") });
+        Ways.Instance.Init();
         for (int round = 0; round < 2; round++)
         {
             PlaygroundController.Instance.CreateDish(PlaygroundController.Instance.food[0]);

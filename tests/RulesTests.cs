@@ -39,6 +39,15 @@ public class RulesTests
         blocked.SetActive(false);
         Assert.Equal(new[] { 0, 1, 4, 3 }.Select(i => ways.waypoints[i].point), ways.FindPath(start, end));
         Assert.Empty(ways.FindPath(start, ways.waypoints[2].point));
+
+        // A point at the origin is searched on like any other.
+        ways.waypoints = customer_ways.waypoints = Points(null, 1, 1, 0, 0, -1, 1);
+        ways.edges = customer_ways.edges = Edges(0, 1, 1, 2);
+        ways.Init();
+        customer_ways.Init();
+        Vector3[] through_origin = { ways.waypoints[0].point, Vector3.zero, ways.waypoints[2].point };
+        Assert.Equal(through_origin, ways.FindPath(through_origin[0], through_origin[2]));
+        Assert.Equal(through_origin, customer_ways.FindPath(through_origin[0], through_origin[2]));
     }
 
     [Fact]

@@ -148,7 +148,7 @@ public class CatalogContrloller : BaseController
         not_enough_money_animating = true;
         not_enough_money_text.DOFade(1, fade_time).OnComplete(() =>
         {
-            not_enough_money_text.DOFade(0, fade_time).SetDelay(1).OnComplete(() => { not_enough_money_animating = false; }); ;
+            not_enough_money_text.DOFade(0, fade_time).SetDelay(1).OnComplete(() => { not_enough_money_animating = false; });
         });
     }
 

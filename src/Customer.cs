@@ -168,11 +168,10 @@ public class Customer : InputBase
     {
         for (int i = 0; i < waiting_states_count; i++)
         {
-            CustomerWaitingState state = waiting_states[i];
-            if (timer >= state.state_time && !state.state_active)
+            CustomerWaitingState waiting_state = waiting_states[i];
+            if (timer >= waiting_state.state_time && !waiting_state.state_active)
             {
-                state.state_active = true;
-                waiting_states[i] = state;
+                waiting_state.state_active = true;
                 // Each passed checkpoint costs 0.1 patience, so four checkpoints leave at least
                 // 0.6.
                 patients = Mathf.Clamp(patients - 0.1f, 0, 1);
@@ -445,8 +444,8 @@ public class Customer : InputBase
                 transform.localScale = scale;
             });
 
-            // eating_time is reused as the exit x coordinate, here 10.
-            Vector3[] path = PathAway(chair, new Vector3(eating_time, -1, 0));
+            // The exit is off screen on the right, at x = 10.
+            Vector3[] path = PathAway(chair, new Vector3(10, -1, 0));
 
             MovementController.CustomerMovementPath(transform, path).OnComplete(() =>
             {

@@ -137,7 +137,7 @@ public partial class MapController : BaseController {
     render.color = col;
   }
 
-  private DG.Tweening.Tweener ShowRender(SpriteRenderer render) {
+  private Tweener ShowRender(SpriteRenderer render) {
     float time = 0.5f;
     return render.DOFade(1.0f, time);
   }

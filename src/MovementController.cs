@@ -19,7 +19,7 @@ public class MovementController : MonoBehaviour
     /// </summary>
     public static void SetWaiterMovespeed(int _movespeed)
     {
-        waiter_movespeed = (float)_movespeed;
+        waiter_movespeed = _movespeed;
     }
 
     public static TweenerCore<Vector3, Path, PathOptions> WaiterMovement(Transform waiter, Vector3[] path)

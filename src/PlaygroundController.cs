@@ -313,8 +313,7 @@ public partial class PlaygroundController : BaseController
 	{
 		for (int i = 0; i < customers.Count; i++)
 		{
-			Customer customer = customers[i];
-			customer.Pause(pause);
+			customers[i].Pause(pause);
 		}
 		Waiter.Instance.Pause(pause);
 		TimeController.Instance.Pause(pause);
@@ -439,7 +438,7 @@ public partial class PlaygroundController : BaseController
 
 	private Customer CreateCustomer()
 	{
-		GameObject customer_obj = Instantiate(customer_prefab) as GameObject;
+		GameObject customer_obj = Instantiate(customer_prefab);
 		customer_obj.transform.parent = customers_group;
 		Customer customer = customer_obj.GetComponent<Customer>();
 		// The new customer is parented under customers_group; the caller must still Init it and
@@ -663,8 +662,7 @@ public partial class PlaygroundController : BaseController
 
 	public bool IsFreeTables()
 	{
-		int count = FreeTablesCount();
-		return count > 0;
+		return FreeTablesCount() > 0;
 	}
 
 	public DishSprite GetRandomFood()
@@ -676,8 +674,7 @@ public partial class PlaygroundController : BaseController
 
 	public void AddOrder(DishSprite _dish)
 	{
-		OrderDish order_dish;
-		order_dish = new OrderDish();
+		OrderDish order_dish = new OrderDish();
 		order_dish.dish = _dish;
 		order_dish.cook_time = Upgrades.Instance.GetChefCoockingTime();
 		// The cooking animation starts only when the queue goes from empty to busy, so one already
@@ -746,7 +743,7 @@ public partial class PlaygroundController : BaseController
 	/// </summary>
 	public void CreateDish(DishSprite _dish)
 	{
-		GameObject dish_obj = Instantiate(dish_prefab) as GameObject;
+		GameObject dish_obj = Instantiate(dish_prefab);
 		Dish dish = dish_obj.GetComponent<Dish>();
 		dish.Init(_dish);
 		BarPlace bar_place = null;

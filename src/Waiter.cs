@@ -65,7 +65,7 @@ public class Waiter : MonoBehaviour
 
 		transform.position = stay_point;
 
-		hands_dishes = new HandsDishes[ 2 ];
+		hands_dishes = new HandsDishes[ hands_count ];
 		for( int i = 0; i < hands_count; ++i )
 		{
 			var hd = new HandsDishes();

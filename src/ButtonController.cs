@@ -173,7 +173,7 @@ namespace SyteRoLibrary
         private void Buy(CatalogItem item)
         {
             CatalogContrloller catalog = CatalogContrloller.Instance;
-            if (catalog.CheckItemPrice(item))
+            if (catalog.PayItemPrice(item))
             {
                 catalog.BuyUpgrade(item);
                 catalog.SaveUpgrades();

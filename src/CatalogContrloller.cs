@@ -211,16 +211,15 @@ public class CatalogContrloller : BaseController
     }
 
     /// <summary>
-    /// Despite the name, this goes through MoneyController.BuyUpgrade, so a true result may already
-    /// have spent the money.
+    /// Goes through MoneyController.BuyUpgrade, so a true result has already spent the money.
     /// </summary>
-    public bool CheckItemPrice(CatalogItem catalog_item)
+    public bool PayItemPrice(CatalogItem catalog_item)
     {
         return MoneyController.Instance.BuyUpgrade(catalog_item.price);
     }
 
     /// <summary>
-    /// Only raises the level and refreshes the group; paying is left to CheckItemPrice and saving
+    /// Only raises the level and refreshes the group; paying is left to PayItemPrice and saving
     /// to SaveUpgrades.
     /// </summary>
     public void BuyUpgrade(CatalogItem catalog_item)
@@ -231,7 +230,7 @@ public class CatalogContrloller : BaseController
 
         InitCatalogItems(_group_unit.items, _group_unit.upgrade_level);
 
-        // Reassignment matters only if CatalogUpgradeGroup is a struct; for a class it is a no-op.
+        // CatalogUpgradeGroup is a struct, so the changed copy is written back.
         upgrade_groups[_key] = _group_unit;
     }
 }

@@ -304,8 +304,7 @@ public class Customer : InputBase
     public void StateWaitingTable()
     {
         AudioController.StopStream(source);
-        // reset_time is never set true in the shown code, so the wait timer normally keeps running
-        // across queue moves.
+        // Nothing sets reset_time, so the wait timer keeps running across queue moves.
         if (reset_time)
         {
             timer = 0;

@@ -112,7 +112,7 @@ public class CustomerWays : MonoBehaviour
 
 	public List<Vector3> GetPointWithObject(GameObject obj)
 	{
-		List<Vector3> v = new List<Vector3>();
+		List<Vector3> list = new List<Vector3>();
 		
 		for (int i=0; i<waypoints.Count; i++)
 		{
@@ -120,11 +120,11 @@ public class CustomerWays : MonoBehaviour
 			
 			if (point.referenced_object != null && point.referenced_object.Equals(obj))
 			{
-				v.Add(point.point);
+				list.Add(point.point);
 			}
 		}
 		
-		return v;
+		return list;
 	}
 
 	/// <summary>
@@ -190,8 +190,8 @@ public class CustomerWays : MonoBehaviour
 		}
 
 
-		List<Vector3> open = new List<Vector3>();
-		open.Add(end);
+		List<Vector3> path = new List<Vector3>();
+		path.Add(end);
 
 		current_point = end;
 		
@@ -219,7 +219,7 @@ public class CustomerWays : MonoBehaviour
 				
 				if (Mathf.Abs(current.min_distance - GetEdgeDistance(edge) - neighbor.min_distance) < 0.01f)
 				{
-					open.Add(neighbor.point);
+					path.Add(neighbor.point);
 					current_point = neighbor.point;
 					break;
 				}
@@ -232,13 +232,13 @@ public class CustomerWays : MonoBehaviour
 			}
 		}
 
-		int count = open.Count;
+		int count = path.Count;
 		Vector3[] ret = new Vector3[count];
 
-		// Reverses the back-walk: open [end, b, start] with count 3 gives ret [start, b, end].
+		// Reverses the back-walk: path [end, b, start] with count 3 gives ret [start, b, end].
 		for (i=count-1; i>=0; i--)
 		{
-			ret[count - (i+1)] = open[i];
+			ret[count - (i+1)] = path[i];
 		}
 
 		return ret;
@@ -296,7 +296,7 @@ public class CustomerWays : MonoBehaviour
 
 	private List<Edge> GetEdgeWithPoint(Vector3 point)
 	{
-		List<Edge> v = new List<Edge>();
+		List<Edge> list = new List<Edge>();
 
 		for (int i=0; i<edges.Count; i++)
 		{
@@ -305,10 +305,10 @@ public class CustomerWays : MonoBehaviour
 			if (!point.Equals(waypoints[edge.point_a].point) && !point.Equals(waypoints[edge.point_b].point))
 				continue;
 
-			v.Add(edge);
+			list.Add(edge);
 		}
 
-		return v;
+		return list;
 	}
 
 	private float GetEdgeDistance(Edge edge)
@@ -324,7 +324,7 @@ public class CustomerWays : MonoBehaviour
 	/// </summary>
 	private List<Vector3> GetNeighbors(Vector3 point)
 	{
-		List<Vector3> v = new List<Vector3>();
+		List<Vector3> list = new List<Vector3>();
 
 		for (int i=0; i<edges.Count; i++)
 		{
@@ -338,14 +338,14 @@ public class CustomerWays : MonoBehaviour
 
 			if (point.Equals(p1))
 			{
-				v.Add(p2);
+				list.Add(p2);
 			}
 			else if (point.Equals(p2))
 			{
-				v.Add(p1);
+				list.Add(p1);
 			}
 		}
 
-		return v;
+		return list;
 	}
 }

@@ -65,9 +65,8 @@ public partial class MapController : BaseController {
       int level_per_location = LevelsController.Instance.LevelsPerLocation;
       // True only on levels 7, 14, 21 and so on, and only while the Outro flag is not cleared.
       if (level != 0 && level % level_per_location == 0 && PlayerPrefs.GetInt("Outro", 1) == 1) {
-        // Despite the name, this returns true only when no skip flag is stored, so the scene plays
-        // once per level.
-        return IsCurrentLevelCutsceneSkiped();
+        // The scene plays once per level, until its skip flag is stored.
+        return IsCurrentLevelCutsceneNotSkipped();
       }
 
       return false;
@@ -261,12 +260,12 @@ public partial class MapController : BaseController {
 
   private void SkipCutsceneForCurrentLevel() {
     // The flag key uses level + 1, so level 14 stores Skip_level_15, and
-    // IsCurrentLevelCutsceneSkiped must read the same key.
+    // IsCurrentLevelCutsceneNotSkipped must read the same key.
     int level = LevelsController.Instance.CurrentLevel + 1;
     PlayerPrefs.SetInt("Skip_level_" + level, 1);
   }
 
-  private bool IsCurrentLevelCutsceneSkiped() {
+  private bool IsCurrentLevelCutsceneNotSkipped() {
     int level = LevelsController.Instance.CurrentLevel + 1;
     return PlayerPrefs.GetInt("Skip_level_" + level, 0) == 0;
   }

@@ -884,8 +884,7 @@ public partial class PlaygroundController : BaseController
 				}
 				else
 				{
-					// Writes the element back, since a decremented copy would be lost if OrderDish
-					// is a struct.
+					// OrderDish is a struct, so the decremented copy is written back.
 					order_dishes[i] = order_dish;
 				}
 			}
@@ -941,7 +940,7 @@ public partial class PlaygroundController : BaseController
 			else
 			{
 				// After closing time no one new arrives. The day ends once every guest has left
-				// and every active table is FREED. Until then, the collect-all-money prompt is
+				// and every active table is FREE. Until then, the collect-all-money prompt is
 				// enabled.
 				if (!is_closed)
 				{

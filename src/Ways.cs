@@ -133,7 +133,7 @@ public class Ways : MonoBehaviour
 		ResetNodes( start );
 
 		var curr = start;
-		var sfety_iter = 0;
+		var safety_iter = 0;
 
 		while( true )
 		{
@@ -155,12 +155,12 @@ public class Ways : MonoBehaviour
 				var distance = curr_node.min_distance + Vector2.Distance( curr, neighbor );
 
 				var ind = GetNodeIndex( neighbor );
-				var neig = nodes[ ind ];
+				var neighbor_node = nodes[ ind ];
 
-				if( neig.min_distance > distance )
+				if( neighbor_node.min_distance > distance )
 				{
-					neig.min_distance = distance;
-					nodes[ ind ] = neig;
+					neighbor_node.min_distance = distance;
+					nodes[ ind ] = neighbor_node;
 				}
 			}
 
@@ -173,7 +173,7 @@ public class Ways : MonoBehaviour
 				break;
 			}
 
-			if( ++sfety_iter >= 100 )
+			if( ++safety_iter >= 100 )
 			{
 				print( "WARNING: Something wrong, more than 100 iterations" );
 				return new Vector3[ 0 ];
@@ -185,7 +185,7 @@ public class Ways : MonoBehaviour
 
 		curr = end;
 
-		sfety_iter = 0;
+		safety_iter = 0;
 		while( !curr.Equals( start ) )
 		{
 			var ind = GetNodeIndex( curr );
@@ -212,7 +212,7 @@ public class Ways : MonoBehaviour
 				}
 			}
 
-			if( ++sfety_iter >= 100 )
+			if( ++safety_iter >= 100 )
 			{
 				print( "WARNING: Something wrong, more than 100 iterations, second loop" );
 				return new Vector3[ 0 ];
